@@ -1,0 +1,26 @@
+// Stand-in for SharePoint (not the real product): the field types of the stand-in's data.
+namespace Microsoft.SharePoint
+{
+    public enum SPFieldType
+    {
+        Invalid,
+        Integer,
+        Text,
+        Note,
+        DateTime,
+        Counter,
+        Choice,
+        Lookup,
+        Boolean,
+        Number,
+        Currency,
+        URL,
+        Computed,
+        Guid,
+        MultiChoice,
+        Attachments,
+        User,
+        Recurrence,
+        AllDayEvent
+    }
+}
