@@ -348,7 +348,7 @@ namespace CYROMEX.SharePoint.CQB2010
                             queryOptionValue.Substring(19, 1) == "Z")
                         {
 
-                            DateTime? givenDate = CAML.CreateDateFromISO8601DateTime(queryOptionValue);
+                            DateTime? givenDate = CYROMEX.UtilityFunctions.CAML.CreateDateFromISO8601DateTime(queryOptionValue);
                             // The short date string follows the current culture of the process
                             // running this tool, not that of the target code.
                             queryOptionValue = ((DateTime)givenDate).ToShortDateString();

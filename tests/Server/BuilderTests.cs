@@ -4,7 +4,6 @@ namespace CYROMEX.Tests.Server
     using System.Linq;
     using System.Xml;
     using CYROMEX.SharePoint.CAML;
-    using CYROMEX.SharePoint.CAML.Server;
     using Xunit;
 
     public class BuilderTests
@@ -16,7 +15,7 @@ namespace CYROMEX.Tests.Server
             query.LoadXml("<Where><And><Eq><FieldRef Name='Title' /><Value Type='Text'>[Title]</Value></Eq><And>"
                 + "<Geq><FieldRef Name='DueDate' /><Value Type='DateTime'>[From]</Value></Geq>"
                 + "<Eq><FieldRef Name='Status' /><Value Type='Text'>Open</Value></Eq></And></And></Where>");
-            Builder builder = new Builder(query);
+            CYROMEX.SharePoint.CAML.Server.Builder builder = new CYROMEX.SharePoint.CAML.Server.Builder(query);
 
             List<CamlParameter> parameters = builder.GetEmptyParameterStructure();
             Assert.Equal(new[] { "[Title]", "[From]" }, parameters.Select(p => p.ParameterName));

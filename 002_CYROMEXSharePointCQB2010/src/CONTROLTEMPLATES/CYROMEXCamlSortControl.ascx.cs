@@ -7,9 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.WebControls;
-using Microsoft.SharePoint.WebPartPages;
-using Microsoft.SharePoint.Utilities;
-using Microsoft.SharePoint.Workflow;
 using CYROMEX.SharePoint.CAML;
 using CYROMEX.SharePoint.CAML.Enumerations;
 

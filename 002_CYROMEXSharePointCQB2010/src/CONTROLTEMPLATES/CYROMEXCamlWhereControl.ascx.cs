@@ -5,9 +5,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
     using Microsoft.SharePoint;
-    using Microsoft.SharePoint.Utilities;
     using Microsoft.SharePoint.WebControls;
-    using Microsoft.SharePoint.WebPartPages;
 
     /// <summary>
     ///		Summary description for CYROMEXCamlWhereControl.

@@ -514,6 +514,58 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         }
 
         /// <summary>
+        /// Shows the value editor that fits the column's type: the drop-down with the choices of a
+        /// choice column or the values of a lookup column's list, the check box for Boolean, the
+        /// date control for DateTime, the people picker for users and the text box otherwise. The
+        /// other editors are hidden and emptied, so IsValid and GetValue read the one shown.
+        /// </summary>
+        private void EnableValueControl(string internalName)
+        {
+            SPField spField = spFields.GetFieldByInternalName(internalName);
+            string fieldDataType = (spField != null && (spField.Type).ToString() != "Invalid") ? spField.TypeAsString : GetBaseTypeFromCustomField(spField);
+
+            valueTextBox.Text = string.Empty;
+            valueDropDown.Items.Clear();
+            valueCheckBox.Checked = false;
+            valuePeoplePicker.Entities.Clear();
+            valueDateControl.Clear();
+            valueTextBox.Visible = valueDropDown.Visible = valueCheckBox.Visible = valueDateControl.Visible = valuePeoplePicker.Visible = false;
+            switch (fieldDataType)
+            {
+                case "Lookup":
+                case "LookupMulti":
+                    SPFieldLookup lookupField = (SPFieldLookup)spField;
+                    foreach (SPListItem item in spWeb.Lists[new Guid(lookupField.LookupList)].Items)
+                    {
+                        valueDropDown.Items.Add(Convert.ToString(item[lookupField.LookupField]));
+                    }
+                    valueDropDown.Visible = true;
+                    break;
+                case "Choice":
+                case "MultiChoice":
+                    foreach (string choice in ((SPFieldMultiChoice)spField).Choices)
+                    {
+                        valueDropDown.Items.Add(choice);
+                    }
+                    valueDropDown.Visible = true;
+                    break;
+                case "Boolean":
+                    valueCheckBox.Visible = true;
+                    break;
+                case "DateTime":
+                    valueDateControl.Visible = true;
+                    break;
+                case "User":
+                case "UserMulti":
+                    valuePeoplePicker.Visible = true;
+                    break;
+                default:
+                    valueTextBox.Visible = true;
+                    break;
+            }
+        }
+
+        /// <summary>
         /// Raised when the user deletes this row so the parent can remove its panel.
         /// </summary>
         public event EventHandler ColumnPanelDeleted;

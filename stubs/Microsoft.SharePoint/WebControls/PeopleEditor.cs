@@ -1,0 +1,103 @@
+// Stand-in for SharePoint (not the real product): a people picker. The names typed into its box,
+// separated by ';', are resolved against the site's users by login or display name.
+namespace Microsoft.SharePoint.WebControls
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using System.Web.UI.WebControls;
+
+    public class PeopleEditor : CompositeControl
+    {
+        private TextBox accountsBox;
+        private ArrayList entities;
+
+        public bool MultiSelect { get; set; }
+
+        /// <summary>
+        /// Gets the entities typed into the box, and those added to this list.
+        /// </summary>
+        public ArrayList Entities
+        {
+            get
+            {
+                if (this.entities == null)
+                {
+                    this.EnsureChildControls();
+                    this.entities = new ArrayList();
+                    foreach (string name in this.accountsBox.Text.Split(';'))
+                    {
+                        if (name.Trim().Length > 0)
+                        {
+                            this.entities.Add(this.Resolve(name.Trim()));
+                        }
+                    }
+                }
+
+                return this.entities;
+            }
+        }
+
+        public ArrayList ResolvedEntities
+        {
+            get
+            {
+                ArrayList resolved = new ArrayList();
+                foreach (PickerEntity entity in this.Entities)
+                {
+                    if (entity.IsResolved)
+                    {
+                        resolved.Add(entity);
+                    }
+                }
+
+                return resolved;
+            }
+        }
+
+        protected override void CreateChildControls()
+        {
+            this.accountsBox = new TextBox { ID = "Accounts" };
+            this.Controls.Add(this.accountsBox);
+        }
+
+        /// <summary>
+        /// Shows the entities in the box; one that does not take several shows the last one only.
+        /// </summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (this.entities != null)
+            {
+                List<string> names = new List<string>();
+                foreach (PickerEntity entity in this.entities)
+                {
+                    names.Add(entity.DisplayText);
+                }
+
+                if (!this.MultiSelect && names.Count > 1)
+                {
+                    names.RemoveRange(0, names.Count - 1);
+                }
+
+                this.accountsBox.Text = string.Join("; ", names);
+            }
+        }
+
+        private PickerEntity Resolve(string name)
+        {
+            PickerEntity entity = new PickerEntity { Key = name, DisplayText = name, Editor = this };
+            foreach (KeyValuePair<string, string> user in SPControl.GetContextWeb(this.Context).Users)
+            {
+                if (user.Key.Equals(name, StringComparison.OrdinalIgnoreCase) || user.Value.Equals(name, StringComparison.OrdinalIgnoreCase))
+                {
+                    entity.Key = user.Key;
+                    entity.DisplayText = user.Value;
+                    entity.IsResolved = true;
+                }
+            }
+
+            return entity;
+        }
+    }
+}
