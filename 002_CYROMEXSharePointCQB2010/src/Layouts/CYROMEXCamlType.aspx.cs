@@ -31,7 +31,7 @@ namespace CYROMEX.SharePoint.CQB2010.Layouts
             httpPath = Page.Request.Url.AbsoluteUri;
             SiteMap.Providers["SPXmlContentMapProvider"].SiteMapResolve += new SiteMapResolveEventHandler(this.provider_SiteMapResolve);
             spWeb = SPControl.GetContextWeb(Context);
-            spListId = Request.QueryString["List"].ToString();
+            spListId = Request.QueryString["List"];
             if (string.IsNullOrEmpty(spListId))
             {
                 throw new Exception("Invalid list ID.");
