@@ -105,22 +105,39 @@ namespace CYROMEX.Tests.Pages
             WebPage page = this.Open("CYROMEXBasicCamlQuery.aspx", Tasks);
             page.Set("Filter", "FilterRadioButton");
             page.Set(Row(1, "valueTextBox"), "one");
-            for (int row = 2; row <= 3; row++)
-            {
-                page = page.Post("MoreLinkButton");
-                page.Set(Row(row, "valueTextBox"), row == 2 ? "two" : "three");
-            }
-
+            page = page.Post("MoreLinkButton");
+            page.Set(Row(2, "valueTextBox"), "two");
+            page = page.Post("MoreLinkButton");
+            page.Set(Row(3, "whereField"), "AssignedTo|3f4a5b6c-7d8e-4f90-a1b2-c3d4e5f60004");
+            page = page.Post(Row(3, "whereField"));
+            page.Set(Row(3, "valuePeoplePicker$Accounts"), "alice");
             page.Set(Row(3, "Combiner"), "radioOr");
+
             page = page.Post(Row(2, "DeleteColumnLinkButton"));
-            Assert.DoesNotContain(Row(3, "valueTextBox"), page.Html);
-            Assert.Equal("three", page.Fields[page.Name(Row(2, "valueTextBox"))]);
+            Assert.DoesNotContain(Row(3, "whereField"), page.Html);
+            Assert.Equal("Alice Jansen", page.Fields[page.Name(Row(2, "valuePeoplePicker$Accounts"))]);
             Assert.Equal("radioOr", page.Fields[page.Name(Row(2, "Combiner"))]);
 
             page.Set("Language", "xmlRadioButton");
             page.Set("FieldRef", "ByIDRadioButton");
             page = page.Click("PreviewButton");
-            Assert.Matches("(?s)<Or>\\s*<Eq>\\s*<FieldRef ID='fa564e0f-0c70-4ab9-b863-0177e6ddd247' />\\s*<Value Type='Text'>one</Value>.*<Value Type='Text'>three</Value>", page.Text("CamlTextBox"));
+            Assert.Matches("(?s)<Or>\\s*<Eq>\\s*<FieldRef ID='fa564e0f-0c70-4ab9-b863-0177e6ddd247' />\\s*<Value Type='Text'>one</Value>.*"
+                + "<FieldRef ID='3f4a5b6c-7d8e-4f90-a1b2-c3d4e5f60004' />\\s*<Value Type='User'>Alice Jansen</Value>", page.Text("CamlTextBox"));
+        }
+
+        [Fact]
+        public void TheTenthFilterRowCanBeDeleted()
+        {
+            WebPage page = this.Open("CYROMEXBasicCamlQuery.aspx", Tasks);
+            for (int row = 2; row <= 10; row++)
+            {
+                page = page.Post("MoreLinkButton");
+            }
+
+            page = page.Post(Row(10, "DeleteColumnLinkButton"));
+            Assert.Equal(200, page.Status);
+            Assert.Contains(Row(9, "valueTextBox"), page.Html);
+            Assert.DoesNotContain(Row(10, "valueTextBox"), page.Html);
         }
 
         [Fact]

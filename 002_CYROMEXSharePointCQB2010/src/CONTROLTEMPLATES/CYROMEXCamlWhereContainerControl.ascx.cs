@@ -143,7 +143,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
 
         protected override void OnLoad(EventArgs e)
         {
-            // Rows 2 to 9 can raise delete events; rows 1 and 10 are never subscribed here.
+            // Rows 2 to 10 can raise delete events; row 1 has no delete link.
             this.WhereWhenControl2.ColumnPanelDeleted += this.WhereWhenControl_ColumnPanelDeleted;
             this.WhereWhenControl3.ColumnPanelDeleted += this.WhereWhenControl_ColumnPanelDeleted;
             this.WhereWhenControl4.ColumnPanelDeleted += this.WhereWhenControl_ColumnPanelDeleted;
@@ -152,6 +152,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
             this.WhereWhenControl7.ColumnPanelDeleted += this.WhereWhenControl_ColumnPanelDeleted;
             this.WhereWhenControl8.ColumnPanelDeleted += this.WhereWhenControl_ColumnPanelDeleted;
             this.WhereWhenControl9.ColumnPanelDeleted += this.WhereWhenControl_ColumnPanelDeleted;
+            this.WhereWhenControl10.ColumnPanelDeleted += this.WhereWhenControl_ColumnPanelDeleted;
 
             //Query string bevat de parameters in url. Haalt onder meer de list id uit.
             string[] idqs = Request.QueryString.GetValues("List");
@@ -177,9 +178,8 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
 
             string deletedcontrolId = deletedcontrol.ID;
 
-            // Takes only the last character of the id as the row number, so this works only for
-            // single-digit row ids.
-            string Id = deletedcontrolId.Remove(0, deletedcontrolId.Length - 1);
+            // The row number is what follows "WhereWhenControl" in the id.
+            string Id = deletedcontrolId.Remove(0, "WhereWhenControl".Length);
 
             // Throws if no row was ever added, because the counter is missing from view state.
             int wherecntr = int.Parse(this.ViewState["WhereCounter"].ToString());

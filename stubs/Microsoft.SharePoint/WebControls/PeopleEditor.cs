@@ -1,5 +1,6 @@
 // Stand-in for SharePoint (not the real product): a people picker. The names typed into its box,
-// separated by ';', are resolved against the site's users by login or display name.
+// separated by ';', are resolved against the site's users by login (with or without the domain)
+// or display name.
 namespace Microsoft.SharePoint.WebControls
 {
     using System;
@@ -89,7 +90,8 @@ namespace Microsoft.SharePoint.WebControls
             PickerEntity entity = new PickerEntity { Key = name, DisplayText = name, Editor = this };
             foreach (KeyValuePair<string, string> user in SPControl.GetContextWeb(this.Context).Users)
             {
-                if (user.Key.Equals(name, StringComparison.OrdinalIgnoreCase) || user.Value.Equals(name, StringComparison.OrdinalIgnoreCase))
+                string account = user.Key.Substring(user.Key.IndexOf('\\') + 1);
+                if (user.Key.Equals(name, StringComparison.OrdinalIgnoreCase) || account.Equals(name, StringComparison.OrdinalIgnoreCase) || user.Value.Equals(name, StringComparison.OrdinalIgnoreCase))
                 {
                     entity.Key = user.Key;
                     entity.DisplayText = user.Value;
