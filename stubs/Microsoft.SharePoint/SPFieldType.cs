@@ -4,7 +4,6 @@ namespace Microsoft.SharePoint
     public enum SPFieldType
     {
         Invalid,
-        Integer,
         Text,
         Note,
         DateTime,
@@ -13,14 +12,10 @@ namespace Microsoft.SharePoint
         Lookup,
         Boolean,
         Number,
-        Currency,
-        URL,
         Computed,
-        Guid,
         MultiChoice,
         Attachments,
         User,
-        Recurrence,
-        AllDayEvent
+        Recurrence
     }
 }

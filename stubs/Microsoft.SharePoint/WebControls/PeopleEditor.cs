@@ -13,8 +13,6 @@ namespace Microsoft.SharePoint.WebControls
         private TextBox accountsBox;
         private ArrayList entities;
 
-        public bool MultiSelect { get; set; }
-
         /// <summary>
         /// Gets the entities typed into the box, and those added to this list.
         /// </summary>
@@ -63,37 +61,25 @@ namespace Microsoft.SharePoint.WebControls
         }
 
         /// <summary>
-        /// Shows the entities in the box; one that does not take several shows the last one only.
+        /// Shows the last of the entities in the box, as a picker that takes one person does.
         /// </summary>
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
             if (this.entities != null)
             {
-                List<string> names = new List<string>();
-                foreach (PickerEntity entity in this.entities)
-                {
-                    names.Add(entity.DisplayText);
-                }
-
-                if (!this.MultiSelect && names.Count > 1)
-                {
-                    names.RemoveRange(0, names.Count - 1);
-                }
-
-                this.accountsBox.Text = string.Join("; ", names);
+                this.accountsBox.Text = this.entities.Count == 0 ? string.Empty : ((PickerEntity)this.entities[this.entities.Count - 1]).DisplayText;
             }
         }
 
         private PickerEntity Resolve(string name)
         {
-            PickerEntity entity = new PickerEntity { Key = name, DisplayText = name, Editor = this };
+            PickerEntity entity = new PickerEntity { DisplayText = name, Editor = this };
             foreach (KeyValuePair<string, string> user in SPControl.GetContextWeb(this.Context).Users)
             {
                 string account = user.Key.Substring(user.Key.IndexOf('\\') + 1);
                 if (user.Key.Equals(name, StringComparison.OrdinalIgnoreCase) || account.Equals(name, StringComparison.OrdinalIgnoreCase) || user.Value.Equals(name, StringComparison.OrdinalIgnoreCase))
                 {
-                    entity.Key = user.Key;
                     entity.DisplayText = user.Value;
                     entity.IsResolved = true;
                 }

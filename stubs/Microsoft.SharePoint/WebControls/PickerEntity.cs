@@ -3,8 +3,6 @@ namespace Microsoft.SharePoint.WebControls
 {
     public class PickerEntity
     {
-        public string Key { get; set; }
-
         public string DisplayText { get; set; }
 
         public bool IsResolved { get; set; }
