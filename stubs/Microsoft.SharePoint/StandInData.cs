@@ -4,7 +4,6 @@
 namespace Microsoft.SharePoint
 {
     using System;
-    using System.Collections.Generic;
     using System.Configuration;
     using System.IO;
     using System.Xml;

@@ -29,17 +29,17 @@ namespace CYROMEX.Tests.CQB2010
         }
 
         [Fact]
-        public void WritesAVbSnippetWithoutAnAddedPart()
+        public void WritesAVbSnippetWithViewFieldsAndOptions()
         {
             CodeSnippetHelper helper = new CodeSnippetHelper(false);
             helper.BuildCodeSnippet(false, true, null);
-            helper.AddViewFields(string.Empty);
+            helper.AddViewFields("<FieldRef Name=\"Title\" />");
             helper.AddQueryOption("ExpandRecurrence", true, true);
             helper.AddQueryOption("CalendarDate", "not a date", true);
 
             Assert.Equal(
                 "Private Function ExecuteQuery(ByVal list As SPList) As SPListItemCollection \n   Dim qry As SPQuery = New SPQuery() \n"
-                + "   qry.CalendarDate = not a date \n   qry.ExpandRecurrence = True \n   return list.GetItems(qry) \nEnd Function \n",
+                + "   qry.ViewFields = \"<FieldRef Name='Title' />\" \n   qry.CalendarDate = not a date \n   qry.ExpandRecurrence = True \n   return list.GetItems(qry) \nEnd Function \n",
                 helper.CodeSnippet);
         }
     }
