@@ -78,6 +78,8 @@ namespace CYROMEX.Tests.Pages
             page.Set("FolderScope", "FolderRadioButton");
             page = page.Post("FolderRadioButton");
             page.Set("FolderTextBox", "Lists/Tasks/Archive");
+            page.Set("PermissionsCheckBox", "on");
+            page.Set("ItemIDQueryCheckBox", "on");
             page.Set("Language", "xmlRadioButton");
 
             page = page.Click("PreviewButton");
@@ -90,6 +92,8 @@ namespace CYROMEX.Tests.Pages
             page = page.Post("csharpRadioButton");
             Assert.Contains("qry.Folder = list.ParentWeb.GetFolder(\"Lists/Tasks/Archive\");", page.Text("CamlTextBox"));
             Assert.Contains("qry.RowLimit = 2;", page.Text("CamlTextBox"));
+            Assert.Contains("qry.IncludePermissions = true;", page.Text("CamlTextBox"));
+            Assert.Contains("qry.ItemIDQuery = true;", page.Text("CamlTextBox"));
             string grid = Regex.Match(page.Html, "id=\"ResultControl1_camlGridView\".*?</table>", RegexOptions.Singleline).Value;
             Assert.Contains("<td>Renew licences</td><td>Not Started</td>", grid);
             Assert.DoesNotContain("Replace switch", grid);
@@ -112,6 +116,7 @@ namespace CYROMEX.Tests.Pages
             page = page.Post(Row(3, "whereField"));
             page.Set(Row(3, "valuePeoplePicker$Accounts"), "alice");
             page.Set(Row(3, "Combiner"), "radioOr");
+            page.Set(Row(3, "operatorDropDownList"), "Gt");
 
             page = page.Post(Row(2, "DeleteColumnLinkButton"));
             Assert.DoesNotContain(Row(3, "whereField"), page.Html);
@@ -122,7 +127,7 @@ namespace CYROMEX.Tests.Pages
             page.Set("FieldRef", "ByIDRadioButton");
             page = page.Click("PreviewButton");
             Assert.Matches("(?s)<Or>\\s*<Eq>\\s*<FieldRef ID='fa564e0f-0c70-4ab9-b863-0177e6ddd247' />\\s*<Value Type='Text'>one</Value>.*"
-                + "<FieldRef ID='3f4a5b6c-7d8e-4f90-a1b2-c3d4e5f60004' />\\s*<Value Type='User'>Alice Jansen</Value>", page.Text("CamlTextBox"));
+                + "<Gt>\\s*<FieldRef ID='3f4a5b6c-7d8e-4f90-a1b2-c3d4e5f60004' />\\s*<Value Type='User'>Alice Jansen</Value>", page.Text("CamlTextBox"));
         }
 
         [Fact]

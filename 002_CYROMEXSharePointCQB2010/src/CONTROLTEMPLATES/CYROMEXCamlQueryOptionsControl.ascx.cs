@@ -300,6 +300,60 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                 {
                     caml.RemoveQueryOptionField("MeetingInstanceID");
                 }
+
+                if (this.ItemIDQueryCheckBox.Checked)
+                {
+                    caml.AddQueryOptionField("ItemIDQuery", this.ItemIDQueryCheckBox.Checked);
+                }
+                else
+                {
+                    caml.RemoveQueryOptionField("ItemIDQuery");
+                }
+
+                if (this.AttachmentUrlsCheckBox.Checked)
+                {
+                    caml.AddQueryOptionField("IncludeAttachmentUrls", this.AttachmentUrlsCheckBox.Checked);
+                }
+                else
+                {
+                    caml.RemoveQueryOptionField("IncludeAttachmentUrls");
+                }
+
+                if (this.AttachmentVersionCheckBox.Checked)
+                {
+                    caml.AddQueryOptionField("IncludeAttachmentVersion", this.AttachmentVersionCheckBox.Checked);
+                }
+                else
+                {
+                    caml.RemoveQueryOptionField("IncludeAttachmentVersion");
+                }
+
+                if (this.AllUserPermissionsCheckBox.Checked)
+                {
+                    caml.AddQueryOptionField("IncludeAllUserPermissions", this.AllUserPermissionsCheckBox.Checked);
+                }
+                else
+                {
+                    caml.RemoveQueryOptionField("IncludeAllUserPermissions");
+                }
+
+                if (this.PermissionsCheckBox.Checked)
+                {
+                    caml.AddQueryOptionField("IncludePermissions", this.PermissionsCheckBox.Checked);
+                }
+                else
+                {
+                    caml.RemoveQueryOptionField("IncludePermissions");
+                }
+
+                if (this.IndividualPropertiesCheckBox.Checked)
+                {
+                    caml.AddQueryOptionField("IndividualProperties", this.IndividualPropertiesCheckBox.Checked);
+                }
+                else
+                {
+                    caml.RemoveQueryOptionField("IndividualProperties");
+                }
                 #endregion //build the QueryOptions values.
 
                 // Reading QueryOptions is what fills DateRangesOverlap, so callers must read

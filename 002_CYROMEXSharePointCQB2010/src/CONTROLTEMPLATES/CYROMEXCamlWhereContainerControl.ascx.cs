@@ -228,6 +228,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                                 {
                                     tmpControl.SetValue(shiftControl.FieldValue, shiftControl.FieldDataType, shiftControl.InternalName, shiftControl.SelectedWhereField, shiftControl.AndSelected);
                                 }
+                                tmpControl.Operator = shiftControl.Operator;
                             }
 
                             shiftControl.ClearFields();

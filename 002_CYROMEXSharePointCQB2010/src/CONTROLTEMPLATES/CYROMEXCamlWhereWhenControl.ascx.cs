@@ -197,6 +197,10 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
             {
                 return operatorDropDownList.SelectedValue;
             }
+            set
+            {
+                operatorDropDownList.SelectedValue = value;
+            }
         }
 
         /// <summary>
