@@ -57,12 +57,14 @@ namespace CYROMEX.SharePoint.CAML.Server.Example
                 Print("Query without parameters", site.GetListItems("Tasks", query));
                 List<CamlParameter> parameters = new List<CamlParameter> { new CamlParameter { ParameterName = "Status", ParameterValue = "Completed" } };
                 Print("Query with [Status] = Completed", site.GetListItems("Tasks", query, parameters));
-                Console.WriteLine("  query run: " + query.OuterXml);
+                Console.WriteLine("  query kept for the next run: " + query.OuterXml);
             }
 
-            CAMLHelper helper = new CAMLHelper(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OpenTasks.caml"));
-            Print("OpenTasks.caml", helper.ExecuteQuery());
-            Console.WriteLine("OpenTasks.caml as XML: " + helper.ExecuteXmlQuery());
+            using (CAMLHelper helper = new CAMLHelper(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OpenTasks.caml")))
+            {
+                Print("OpenTasks.caml", helper.ExecuteQuery());
+                Console.WriteLine("OpenTasks.caml as XML: " + helper.ExecuteXmlQuery());
+            }
         }
 
         private static void Print(string title, DataTable table)

@@ -1,6 +1,7 @@
 namespace CYROMEX.SharePoint.CAML.Server {
 	using System;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.Xml;
 
 	/// <summary>
@@ -36,7 +37,7 @@ namespace CYROMEX.SharePoint.CAML.Server {
 		/// in the document and in the list.
 		/// </summary>
 		public void ReplaceDateTimeParameterValues(ref List<CamlParameter> parameters) {
-			string now = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssZ");
+			string now = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
 			foreach (XmlElement valueNode in this.GetPlaceholderNodes()) {
 				if (valueNode.GetAttribute("Type") == "DateTime") {
 					CamlParameter parameter = parameters.Find(p => p.ParameterName == valueNode.InnerText && string.IsNullOrEmpty(p.ParameterValue));

@@ -13,7 +13,7 @@ namespace CYROMEX.SharePoint.CAML.Server
     ///contains a constructor that takes a path to a .caml file, and all connection
     ///info is contained within this file in the form of a CAML comment.
     ///</summary>
-    public class CAMLHelper
+    public class CAMLHelper : IDisposable
     {
         #region Member Variables
         private string _uriVirtualServer;
@@ -29,6 +29,7 @@ namespace CYROMEX.SharePoint.CAML.Server
 
         private string _camlFile;
         private XmlDocument _camlDocument;
+        private SPSite _site;
         private SPWeb _web;
         #endregion
         #region Constructor
@@ -54,8 +55,8 @@ namespace CYROMEX.SharePoint.CAML.Server
         }
 
         /// <summary>
-        /// Opened once on first use and cached for the life of this helper; the SPSite it came from
-        /// is not kept, and neither object is disposed here.
+        /// Opened once on first use and cached with the SPSite it came from until Dispose is
+        /// called.
         /// </summary>
         private SPWeb Web
         {
@@ -63,8 +64,8 @@ namespace CYROMEX.SharePoint.CAML.Server
             {
                 if (_web == null)
                 {
-                    SPSite site = new SPSite(this._uriVirtualServer);
-                    _web = site.OpenWeb();
+                    _site = new SPSite(this._uriVirtualServer);
+                    _web = _site.OpenWeb();
                 }
                 return _web;
             }
@@ -79,7 +80,7 @@ namespace CYROMEX.SharePoint.CAML.Server
         /// <returns></returns>
         public string ExecuteXmlQuery()
         {
-            SPListItemCollection spItemColl = this.GetItems();
+            SPListItemCollection spItemColl = this.GetItems((XmlDocument)_camlDocument.Clone());
             if (spItemColl != null)
             {
                 // A null collection gives null here rather than an empty XML string.
@@ -101,7 +102,7 @@ namespace CYROMEX.SharePoint.CAML.Server
 
             // Parameter placeholders are not substituted on this path; GetItems still fills in
             // date/time parameters.
-            SPListItemCollection spItemColl = this.GetItems();
+            SPListItemCollection spItemColl = this.GetItems((XmlDocument)_camlDocument.Clone());
             if (spItemColl != null)
             {
                 return spItemColl.GetDataTable();
@@ -119,7 +120,9 @@ namespace CYROMEX.SharePoint.CAML.Server
             // make sure the document isn't null
             if (_camlDocument == null) return null;
 
-            // replace each parameter in the query with the parameter value
+            // replace each parameter in a copy of the query with the parameter value, so the
+            // placeholders stay in the document for the next run
+            XmlDocument camlDocument = (XmlDocument)_camlDocument.Clone();
             XmlNode valueNode;
             // Each parameter object is changed in place, so the caller's list keeps the bracketed
             // names afterwards.
@@ -135,7 +138,7 @@ namespace CYROMEX.SharePoint.CAML.Server
                 }
 
                 // search the document for the parameter name
-                valueNode = _camlDocument.SelectSingleNode("//Value [. = '" + parm.ParameterName + "']");
+                valueNode = camlDocument.SelectSingleNode("//Value [. = '" + parm.ParameterName + "']");
 
                 // set the parameter value 
                 if (valueNode != null)
@@ -146,9 +149,7 @@ namespace CYROMEX.SharePoint.CAML.Server
                 }
             }
 
-            // The document itself was edited above, so the filled values stay in the XmlDocument
-            // after this call.
-            SPListItemCollection spItemColl = this.GetItems();
+            SPListItemCollection spItemColl = this.GetItems(camlDocument);
             if (spItemColl != null)
             {
                 return spItemColl.GetDataTable();
@@ -170,15 +171,28 @@ namespace CYROMEX.SharePoint.CAML.Server
                 throw new ApplicationException("List name is invalid.");
             }
         }
+
+        /// <summary>
+        /// Disposes the SPWeb and SPSite that Web opened.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_web != null)
+            {
+                _web.Dispose();
+                _site.Dispose();
+                _web = null;
+            }
+        }
         #endregion // Public Methods
 
         #region Private Methods
         /// <summary>
-        /// Takes the values in the helper fields, and queries the list 
-        /// through the SharePoint object model.
+        /// Takes the values in the helper fields and the given copy of the query document, and
+        /// queries the list through the SharePoint object model.
         /// </summary>
         /// <returns>A SPListItemCollection containing the query results.</returns>
-        private SPListItemCollection GetItems()
+        private SPListItemCollection GetItems(XmlDocument camlDocument)
         {
             // make sure the XmlDocumernt, list name, and url are populated
             this.ValidateArguments();
@@ -186,7 +200,7 @@ namespace CYROMEX.SharePoint.CAML.Server
             SPListItemCollection spItemColl = null;
 
             // replace the query parameters with their values 
-            CYROMEX.SharePoint.CAML.Server.Builder builder = new CYROMEX.SharePoint.CAML.Server.Builder(_camlDocument);
+            CYROMEX.SharePoint.CAML.Server.Builder builder = new CYROMEX.SharePoint.CAML.Server.Builder(camlDocument);
             // Date/time parameters are resolved on every run, even when the caller supplied no
             // parameters.
             List<CamlParameter> camlParameters = builder.GetEmptyParameterStructure();
@@ -202,23 +216,23 @@ namespace CYROMEX.SharePoint.CAML.Server
 
             SPQuery spQuery = new SPQuery();
 
-            XmlNode node = _camlDocument.SelectSingleNode("//Query");
+            XmlNode node = camlDocument.SelectSingleNode("//Query");
             // Without a Query element the whole document is taken as the query body.
             if (node == null)
             {
-                spQuery.Query = this._camlDocument.InnerXml;
+                spQuery.Query = camlDocument.InnerXml;
             }
             else
             {
                 spQuery.Query = node.InnerXml;
             }
 
-            XmlNode viewFieldsNode = this._camlDocument.SelectSingleNode("//ViewFields");
+            XmlNode viewFieldsNode = camlDocument.SelectSingleNode("//ViewFields");
             if (viewFieldsNode != null)
             {
                 spQuery.ViewFields = viewFieldsNode.InnerXml;
             }
-            XmlNode queryOptionsNode = this._camlDocument.SelectSingleNode("//QueryOptions");
+            XmlNode queryOptionsNode = camlDocument.SelectSingleNode("//QueryOptions");
 
             if (queryOptionsNode != null)
             {

@@ -3,6 +3,7 @@ namespace CYROMEX.SharePoint.CAML.Server {
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;
 	using System.Data;
+	using System.Security;
 	using System.Xml;
 	using Microsoft.SharePoint;
 	using CYROMEX.SharePoint.CAML.Enumerations;
@@ -14,6 +15,7 @@ namespace CYROMEX.SharePoint.CAML.Server {
 	public sealed class ServerSite : ISite, IDisposable {
 		#region private variables
 #pragma warning disable 414
+        private SPSite site;
         private SPWeb web;
 		private string title;
 #pragma warning disable 414
@@ -62,11 +64,9 @@ namespace CYROMEX.SharePoint.CAML.Server {
 		internal SPWeb Web {
 			get {
 				if (this.web == null) {
-					// The SPSite is disposed as soon as the web is opened; the SPWeb stays cached
-					// until Dispose is called.
-					using (SPSite site = new SPSite(this.SiteUrl)) {
-						web = site.OpenWeb();
-					}
+					// The SPSite and the SPWeb it opens stay cached until Dispose is called.
+					this.site = new SPSite(this.SiteUrl);
+					web = this.site.OpenWeb();
 				}
 
 				return web;
@@ -119,13 +119,14 @@ namespace CYROMEX.SharePoint.CAML.Server {
 		public Collection<QueryInfo> GetSites() {
 			Collection<QueryInfo> subSites = new Collection<QueryInfo>();
 
-			// Each subweb is only read for its URL and title and is not disposed here.
+			// Each subweb is only read for its URL and title, then disposed.
 			foreach (SPWeb subSite in this.Web.Webs) {
 				subSites.Add(
 					new QueryInfo {
 						SharePointUri = subSite.Url,
 						Title = subSite.Title
 					});
+				subSite.Dispose();
 			}
 
 			return subSites;
@@ -139,10 +140,11 @@ namespace CYROMEX.SharePoint.CAML.Server {
 		/// <param name="queryDoc">An XmlDocument object containing the query to execute.</param>
 		/// <returns>A DataTable object containing the results of the query.</returns>
 		public DataTable GetListItems(string listName, XmlDocument queryDoc) {
-			// Each call makes a fresh helper, which opens and caches its own SPWeb apart from this
-			// site's web.
-			CAMLHelper helper = new CAMLHelper(this.SiteUrl, listName, queryDoc);
-			return helper.ExecuteQuery();
+			// Each call makes a fresh helper, which opens its own SPWeb apart from this site's web
+			// and disposes it with the helper.
+			using (CAMLHelper helper = new CAMLHelper(this.SiteUrl, listName, queryDoc)) {
+				return helper.ExecuteQuery();
+			}
 		}
 
 		/// <summary>
@@ -155,8 +157,9 @@ namespace CYROMEX.SharePoint.CAML.Server {
 		/// in the queryDoc with the values passed, and then executes the DataTable.</param>
 		/// <returns>A DataTable object containing the results of the query.</returns>
 		public DataTable GetListItems(string listName, XmlDocument queryDoc, List<CamlParameter> parameters) {
-			CAMLHelper helper = new CAMLHelper(this.SiteUrl, listName, queryDoc);
-			return helper.ExecuteQuery(parameters);
+			using (CAMLHelper helper = new CAMLHelper(this.SiteUrl, listName, queryDoc)) {
+				return helper.ExecuteQuery(parameters);
+			}
 		}
 
 		/// <summary>
@@ -233,10 +236,10 @@ namespace CYROMEX.SharePoint.CAML.Server {
 
 							// also we need to add the field's valid values
 							fieldOb.ChoiceList = "<CHOICES>";
-							// Choice text is added without XML escaping, so a choice containing
-							// "<" or "&" makes ChoiceList malformed.
+							// Choice text is XML-escaped, so a choice containing "<" or "&" keeps
+							// ChoiceList well formed.
 							foreach (string choiceString in multiField.Choices) {
-								fieldOb.ChoiceList = fieldOb.ChoiceList + "<CHOICE>" + choiceString + "</CHOICE>";
+								fieldOb.ChoiceList = fieldOb.ChoiceList + "<CHOICE>" + SecurityElement.Escape(choiceString) + "</CHOICE>";
 							}
 							fieldOb.ChoiceList += "</CHOICES>";
 						}
@@ -249,7 +252,7 @@ namespace CYROMEX.SharePoint.CAML.Server {
 							fieldOb.ChoiceList = "<CHOICES>";
 							foreach (string choiceString in multiField.Choices)
 							{
-								fieldOb.ChoiceList = fieldOb.ChoiceList + "<CHOICE>" + choiceString + "</CHOICE>";
+								fieldOb.ChoiceList = fieldOb.ChoiceList + "<CHOICE>" + SecurityElement.Escape(choiceString) + "</CHOICE>";
 							}
 							fieldOb.ChoiceList += "</CHOICES>";
 						}
@@ -331,11 +334,12 @@ namespace CYROMEX.SharePoint.CAML.Server {
 
 		#region IDispose members
 		/// <summary>
-		/// Calls the Dispose method of the internally used SPWeb object.
+		/// Calls the Dispose method of the internally used SPWeb and SPSite objects.
 		/// </summary>
 		public void Dispose() {
 			if (this.web != null) {
 				this.web.Dispose();
+				this.site.Dispose();
 				// Cleared so that Web reopens a fresh SPWeb if this object is used again after
 				// Dispose.
 				this.web = null;

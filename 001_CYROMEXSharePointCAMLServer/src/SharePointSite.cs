@@ -1,9 +1,11 @@
 namespace CYROMEX.SharePoint.CAML.Server
 {
+    using System;
     using Microsoft.SharePoint;
 
-    public class SharePointSite : CYROMEX.SharePoint.CAML.SharePointSite
+    public class SharePointSite : CYROMEX.SharePoint.CAML.SharePointSite, IDisposable
     {
+        private SPSite _site;
         private SPWeb  _web;
 
         #region Constructor
@@ -34,9 +36,9 @@ namespace CYROMEX.SharePoint.CAML.Server
                 // share one SPWeb.
                 if (_web == null)
                 {
-                    SPSite site = new SPSite(this.SiteUrl);
-                    // The SPSite is never kept or disposed; only the web it opens is cached.
-                    _web = site.OpenWeb();
+                    // The SPSite is kept with the web it opens until Dispose is called.
+                    _site = new SPSite(this.SiteUrl);
+                    _web = _site.OpenWeb();
                 }
 
                 return _web;
@@ -46,6 +48,23 @@ namespace CYROMEX.SharePoint.CAML.Server
         public string Title
         {
             get { return Web.Title; }
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Disposes the SPWeb and SPSite that Web opened.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_web != null)
+            {
+                _web.Dispose();
+                _site.Dispose();
+                _web = null;
+            }
         }
 
         #endregion

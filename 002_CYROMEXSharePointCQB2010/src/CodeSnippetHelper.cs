@@ -293,8 +293,15 @@ namespace CYROMEX.SharePoint.CQB2010
                         // through the list's parent web.
                         qoInVB = "   qry." + queryOptionName + " = list.ParentWeb.GetFolder(\"" + queryOptionValue + "\"); \n";
                         break;
+                    case "CalendarDate":
+                        // An ISO 8601 date is written as a DateTime; any other text is emitted
+                        // unchanged, without quotes.
+                        DateTime? givenDate = CYROMEX.UtilityFunctions.CAML.CreateDateFromISO8601DateTime(queryOptionValue);
+                        qoInVB = givenDate.HasValue ? AddQueryOptionInCSharp(queryOptionName, givenDate.Value, isObjectModel) : "   qry." + queryOptionName + " = " + queryOptionValue + "; \n";
+                        break;
                     default:
-                        qoInVB = "   qry." + queryOptionName + " = \"" + queryOptionValue + "\"; \n";
+                        // Quotes become single quotes, as in the query, to fit the literal.
+                        qoInVB = "   qry." + queryOptionName + " = \"" + queryOptionValue.Replace("\"", "'") + "\"; \n";
                         break;
                 }
             }
@@ -349,15 +356,14 @@ namespace CYROMEX.SharePoint.CQB2010
                         {
 
                             DateTime? givenDate = CYROMEX.UtilityFunctions.CAML.CreateDateFromISO8601DateTime(queryOptionValue);
-                            // The short date string follows the current culture of the process
-                            // running this tool, not that of the target code.
-                            queryOptionValue = ((DateTime)givenDate).ToShortDateString();
+                            // Written as a DateTime, as for a DateTime value.
+                            return AddQueryOptionInVB(queryOptionName, (DateTime)givenDate, isObjectModel);
                         }
                         // The value is emitted without quotes.
                         qoInVB = "   qry." + queryOptionName + " = " + queryOptionValue + " \n";
                         break;
                     default:
-                        qoInVB = "   qry." + queryOptionName + " = \"" + queryOptionValue + "\" \n";
+                        qoInVB = "   qry." + queryOptionName + " = \"" + queryOptionValue.Replace("\"", "'") + "\" \n";
                         break;
                 }
             }

@@ -44,15 +44,19 @@ namespace CYROMEX.Tests.CAML
         public void WritesDateTimeValuesAsMarkupOrIso8601()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("nl-BE");
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fi-FI");
             try
             {
                 Builder builder = new Builder(CamlTypes.Query);
                 bool written = false;
                 builder.AddWhereField("DueDate", "<Today OffsetDays = '-3'/>", "DateTime", "Geq", ref written);
                 builder.AddWhereField("DueDate", new DateTime(2010, 3, 5).ToShortDateString(), "DateTime", "Leq", "And", out written);
+                builder.AddWhereField("Modified", "2010-03-05T14:30:00", "DateTime", "Eq", "And", out written);
+                builder.AddQueryOptionField("CalendarDate", new DateTime(2010, 3, 5, 14, 30, 0));
                 Assert.Equal("<Today OffsetDays=\"-3\" />", builder.WhereNode.SelectSingleNode("//Geq/Value").InnerXml);
                 Assert.Equal("2010-03-05T00:00:00Z", builder.WhereNode.SelectSingleNode("//Leq/Value").InnerXml);
+                Assert.Equal("2010-03-05T14:30:00Z", builder.WhereNode.SelectSingleNode("//Eq/Value").InnerXml);
+                Assert.Equal("2010-03-05T14:30:00Z", builder.QueryOptionsNode["CalendarDate"].InnerText);
             }
             finally
             {

@@ -42,5 +42,20 @@ namespace CYROMEX.Tests.CQB2010
                 + "   qry.ViewFields = \"<FieldRef Name='Title' />\" \n   qry.CalendarDate = not a date \n   qry.ExpandRecurrence = True \n   return list.GetItems(qry) \nEnd Function \n",
                 helper.CodeSnippet);
         }
+
+        [Fact]
+        public void WritesAnIsoCalendarDateAsADateTimeAndQuotedTextInSingleQuotes()
+        {
+            foreach (bool csharp in new[] { true, false })
+            {
+                CodeSnippetHelper helper = new CodeSnippetHelper(csharp);
+                helper.BuildCodeSnippet(false, true, null);
+                helper.AddQueryOption("CalendarDate", "2010-03-05T00:00:00Z", true);
+                helper.AddQueryOption("ViewAttributes", "Scope=\"FilesOnly\"", true);
+                string end = csharp ? "; \n" : " \n";
+                Assert.Contains("   qry.CalendarDate = new DateTime(2010, 3, 5)" + end, helper.CodeSnippet);
+                Assert.Contains("   qry.ViewAttributes = \"Scope='FilesOnly'\"" + end, helper.CodeSnippet);
+            }
+        }
     }
 }

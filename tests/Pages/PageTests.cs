@@ -143,6 +143,29 @@ namespace CYROMEX.Tests.Pages
             Assert.Equal(200, page.Status);
             Assert.Contains(Row(9, "valueTextBox"), page.Html);
             Assert.DoesNotContain(Row(10, "valueTextBox"), page.Html);
+
+            // More with all ten rows shown adds none, so a middle row still deletes.
+            page = page.Post("MoreLinkButton");
+            page = page.Post("MoreLinkButton");
+            page = page.Post(Row(5, "DeleteColumnLinkButton"));
+            Assert.Equal(200, page.Status);
+            Assert.Contains(Row(9, "valueTextBox"), page.Html);
+            Assert.DoesNotContain(Row(10, "valueTextBox"), page.Html);
+        }
+
+        [Fact]
+        public void DateFilterWithPeriodsAddedToNowIsTodayWithAnOffset()
+        {
+            WebPage page = this.Open("CYROMEXBasicCamlQuery.aspx", Tasks);
+            page.Set("Filter", "FilterRadioButton");
+            page.Set(Row(1, "whereField"), "DueDate|3f4a5b6c-7d8e-4f90-a1b2-c3d4e5f60005");
+            page = page.Post(Row(1, "whereField"));
+            page.Set(Row(1, "valueDateControl$DateType"), "NowRadioButton");
+            page.Set(Row(1, "valueDateControl$AddToDateCheckBox"), "on");
+            page.Set(Row(1, "valueDateControl$NumberOfPeriodsTextBox"), "3");
+            page.Set("Language", "xmlRadioButton");
+            page = page.Click("PreviewButton");
+            Assert.Matches("<Value Type='DateTime'>\\s*<Today OffsetDays='\\+3' />", page.Text("CamlTextBox"));
         }
 
         [Fact]

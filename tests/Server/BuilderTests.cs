@@ -1,7 +1,9 @@
 namespace CYROMEX.Tests.Server
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
+    using System.Threading;
     using System.Xml;
     using CYROMEX.SharePoint.CAML;
     using Xunit;
@@ -21,7 +23,17 @@ namespace CYROMEX.Tests.Server
             Assert.Equal(new[] { "[Title]", "[From]" }, parameters.Select(p => p.ParameterName));
             Assert.All(parameters, p => Assert.Equal(string.Empty, p.ParameterValue));
 
-            builder.ReplaceDateTimeParameterValues(ref parameters);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fi-FI");
+            try
+            {
+                builder.ReplaceDateTimeParameterValues(ref parameters);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
             Assert.Equal(string.Empty, parameters[0].ParameterValue);
             Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\dZ$", parameters[1].ParameterValue);
             Assert.Equal(parameters[1].ParameterValue, query.SelectNodes("//Value")[1].InnerText);

@@ -1,9 +1,11 @@
 namespace CYROMEX.Tests.Server
 {
     using System;
+    using System.Collections.Generic;
     using System.Data;
     using System.IO;
     using System.Xml;
+    using CYROMEX.SharePoint.CAML;
     using CYROMEX.SharePoint.CAML.Server;
     using Xunit;
 
@@ -34,16 +36,19 @@ namespace CYROMEX.Tests.Server
         }
 
         [Fact]
-        public void FillsDateTimeParametersOnEveryRun()
+        public void KeepsTheQueryDocumentsPlaceholdersForTheNextRun()
         {
             XmlDocument query = new XmlDocument();
             query.LoadXml("<Query><Where><And><Leq><FieldRef Name='DueDate' /><Value Type='DateTime'>[Until]</Value></Leq>"
                 + "<Eq><FieldRef Name='Title' /><Value Type='Text'>[Title]</Value></Eq></And></Where></Query>");
-            new CAMLHelper("http://localhost", "Tasks", query).ExecuteQuery();
+            using (CAMLHelper helper = new CAMLHelper("http://localhost", "Tasks", query))
+            {
+                Assert.Equal(3, helper.ExecuteQuery().Rows.Count);
+                Assert.Equal(3, helper.ExecuteQuery(new List<CamlParameter> { new CamlParameter { ParameterName = "Title", ParameterValue = "x" } }).Rows.Count);
+            }
 
             XmlNodeList values = query.SelectNodes("//Value");
-            DateTime? filled = CYROMEX.UtilityFunctions.CAML.CreateDateFromISO8601DateTime(values[0].InnerText);
-            Assert.True(filled.HasValue && (DateTime.Now - filled.Value).TotalMinutes < 1);
+            Assert.Equal("[Until]", values[0].InnerText);
             Assert.Equal("[Title]", values[1].InnerText);
         }
     }

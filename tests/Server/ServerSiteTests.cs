@@ -65,7 +65,7 @@ namespace CYROMEX.Tests.Server
                 Assert.Equal(3, site.GetListItems("Tasks", query, parameters).Rows.Count);
                 Assert.Equal("[Status]", parameters[0].ParameterName);
                 XmlNodeList values = query.SelectNodes("//Value");
-                Assert.Equal("Completed", values[0].InnerText);
+                Assert.Equal("[Status]", values[0].InnerText);
                 Assert.Equal("[Status]", values[1].InnerText);
 
                 string token = string.Empty;
@@ -79,12 +79,13 @@ namespace CYROMEX.Tests.Server
         {
             XmlDocument query = new XmlDocument();
             query.LoadXml("<Query><Where><Eq><FieldRef Name='Title' /><Value Type='Text'>[Title]</Value></Eq></Where></Query>");
+            List<CamlParameter> parameters = new List<CamlParameter> { new CamlParameter { ParameterName = "[Title", ParameterValue = "x" } };
             using (ServerSite site = OpenSite())
             {
-                site.GetListItems("Tasks", query, new List<CamlParameter> { new CamlParameter { ParameterName = "[Title", ParameterValue = "x" } });
+                site.GetListItems("Tasks", query, parameters);
             }
 
-            Assert.Equal("[Title]", query.SelectSingleNode("//Value").InnerText);
+            Assert.Equal("[Title", parameters[0].ParameterName);
         }
     }
 }

@@ -1,5 +1,6 @@
 namespace CYROMEX.SharePoint.CAML {
 	using System;
+	using System.Globalization;
 	using System.Xml;
 	using CYROMEX.SharePoint.CAML.Enumerations;
 
@@ -120,7 +121,7 @@ namespace CYROMEX.SharePoint.CAML {
 		}
 
 		public void AddQueryOptionField(string optionName, DateTime value) {
-			this.AddQueryOptionField(optionName, value.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+			this.AddQueryOptionField(optionName, value.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture));
 		}
 
 		public void RemoveQueryOptionField(string optionName) {
@@ -156,7 +157,7 @@ namespace CYROMEX.SharePoint.CAML {
 			if (dataType == "DateTime" && value != null && value.TrimStart().StartsWith("<")) {
 				valueElement.InnerXml = value;
 			} else if (dataType == "DateTime" && DateTime.TryParse(value, out date)) {
-				valueElement.InnerText = date.ToString("yyyy-MM-ddTHH:mm:ssZ");
+				valueElement.InnerText = date.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
 			} else {
 				valueElement.InnerText = value;
 			}

@@ -150,9 +150,9 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                         XmlDocument vf = new XmlDocument();
                         vf.XmlResolver = null;
                         // Accepts either a bare list of FieldRef elements or one wrapped in
-                        // ViewFields. LoadXml needs a single root element, so several bare
-                        // FieldRefs at top level throw here.
-                        vf.LoadXml(viewfields);
+                        // ViewFields. LoadXml needs a single root element, so the text is
+                        // loaded inside one.
+                        vf.LoadXml("<Root>" + viewfields + "</Root>");
                         XmlNode n = vf.SelectSingleNode("//ViewFields");
                         if (n != null)
                         {
@@ -235,8 +235,10 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                                     // events
                                     camlQuery.RecurrenceOrderBy = bValue;
 
-                                    // CalendarDate must be valid for Recurrence to be true!
-                                    camlQuery.CalendarDate = new DateTime(2008, 6, 11);
+                                    // CalendarDate must be valid for Recurrence to be true, so a
+                                    // fixed date stands in when the options give none.
+                                    if (queryOptionsXml.DocumentElement["CalendarDate"] == null)
+                                        camlQuery.CalendarDate = new DateTime(2008, 6, 11);
 
                                     c.AddQueryOption("RecurrenceOrderBy", bValue, bPrintXML);
                                     break;
@@ -266,8 +268,10 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                                 case "ViewAttributes":
                                     // known attribute: Scope=
                                     // XML has to be <ViewAttributes Scope='Recursive' />
-                                    // if you do not have Scope='FilesOnly'!
-                                    camlQuery.ViewAttributes = "Scope = 'Recursive'";
+                                    // if you do not have Scope='FilesOnly'! Without a Scope
+                                    // attribute the scope is Recursive.
+                                    XmlAttribute scope = QueryOption.Attributes["Scope"];
+                                    camlQuery.ViewAttributes = "Scope = '" + (scope != null ? scope.Value : "Recursive") + "'";
                                     c.AddQueryOption("ViewAttributes", camlQuery.ViewAttributes, bPrintXML);
                                     break;
                                 case "IncludeAttachmentUrls":
@@ -347,18 +351,18 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
 
                 if (!string.IsNullOrEmpty(viewfields))
                 {
-                    pCAMLFormatted += "\n";
-                    pCAMLFormatted += CamlHelper.FormatCAML(viewfields, true);
-
                     // check for <viewfields> also...
                     XmlDocument vf = new XmlDocument();
                     vf.XmlResolver = null;
-                    vf.LoadXml(viewfields);
+                    vf.LoadXml("<Root>" + viewfields + "</Root>");
                     XmlNode n = vf.SelectSingleNode("//ViewFields");
                     if (n != null)
                     {
                         viewfields = n.InnerXml;
                     }
+
+                    pCAMLFormatted += "\n";
+                    pCAMLFormatted += CamlHelper.FormatCAML("<ViewFields>" + viewfields + "</ViewFields>", true);
 
                     camlQuery.ViewFields = viewfields;
                 }

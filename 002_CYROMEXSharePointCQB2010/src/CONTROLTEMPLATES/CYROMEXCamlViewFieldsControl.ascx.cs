@@ -167,14 +167,13 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
 
         /// <summary>
         /// 12 is the length of "&lt;ViewFields&gt;", so the new FieldRef goes in as the first
-        /// child. The check is a plain substring test, so a name contained in another field's name
-        /// counts as already present. With nothing ticked, ViewFields is empty and Insert at 12
-        /// throws.
+        /// child, unless the same FieldRef is already there. With nothing ticked, ViewFields is
+        /// empty and Insert at 12 throws.
         /// </summary>
         public string AddField(string fieldName)
         {
             string fields = ViewFields;
-            if (!fields.Contains(fieldName))
+            if (!fields.Contains("<FieldRef Name='" + fieldName + "' />"))
             {
                 fields = fields.Insert(12, "<FieldRef Name='" + fieldName + "' />");
             }

@@ -130,7 +130,9 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
             else
             {
                 wherecounter = (int)this.ViewState["WhereCounter"];
-                wherecounter++;
+                // The counter stops at the tenth and last row.
+                if (wherecounter < 10)
+                    wherecounter++;
                 this.ViewState["WhereCounter"] = wherecounter;
             }
 
@@ -211,10 +213,10 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                         {
 
                             CYROMEXCamlWhereWhenControl shiftControl = this.FindControl("WhereWhenControl" + id) as CYROMEXCamlWhereWhenControl;
-                            controlid = shiftControl.ID;
                             // we check if the shifting control is empty such as the last control
                             if (shiftControl != null)
                             {
+                                controlid = shiftControl.ID;
                                 if (shiftControl.FieldDataType == "User" || shiftControl.FieldDataType == "UserMulti")
                                 {
                                     tmpControl.SetValue(shiftControl.FieldValue, shiftControl.FieldDataType, shiftControl.InternalName, shiftControl.SelectedWhereField, shiftControl.AndSelected, shiftControl.SelectedUser);
@@ -229,9 +231,8 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                                     tmpControl.SetValue(shiftControl.FieldValue, shiftControl.FieldDataType, shiftControl.InternalName, shiftControl.SelectedWhereField, shiftControl.AndSelected);
                                 }
                                 tmpControl.Operator = shiftControl.Operator;
+                                shiftControl.ClearFields();
                             }
-
-                            shiftControl.ClearFields();
                         }
                         else
                         {

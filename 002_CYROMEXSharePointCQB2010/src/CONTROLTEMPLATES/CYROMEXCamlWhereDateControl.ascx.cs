@@ -118,7 +118,8 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                 if (FixedDateRadioButton.Checked && !AddToDateCheckBox.Checked)
                 {
                     DateTime selecteddate = FixedDateCalendar.SelectedDate;
-                    whereDateStatement = selecteddate.ToShortDateString() + " "+ FixedDateCalendar.SelectedDate.ToShortTimeString();
+                    // ISO 8601, whatever the server's culture.
+                    whereDateStatement = selecteddate.ToString("s");
                     return whereDateStatement;
                 }
 
@@ -128,7 +129,8 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                     NumberOfPeriodsTextBox.Text = "1";
                 }
 
-                if (TodayRadioButton.Checked)
+                // Now with periods added is written as Today with an offset.
+                if (TodayRadioButton.Checked || NowRadioButton.Checked)
                 {
                     if (AddToDateCheckBox.Checked && PeriodTypeDropDown.SelectedValue == "Days")
                     {
@@ -165,7 +167,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                     date = FixedDateCalendar.SelectedDate;
                     if (!AddToDateCheckBox.Checked)
                     {
-                        whereDateStatement = date.ToShortDateString();
+                        whereDateStatement = date.Date.ToString("s");
                     }
                     else
                     {
@@ -197,7 +199,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                                 break;
                         }
 
-                        whereDateStatement = date.ToShortDateString();
+                        whereDateStatement = date.Date.ToString("s");
                     }
                 }
 
