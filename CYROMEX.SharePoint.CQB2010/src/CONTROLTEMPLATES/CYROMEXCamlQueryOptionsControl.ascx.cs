@@ -71,9 +71,9 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         protected override void OnLoad(EventArgs e)
         {
             String[] arrStrVals = Request.QueryString.GetValues("List");
-            this.spServer = (Microsoft.SharePoint.SPSite)SPControl.GetContextSite(this.Context);
-            this.spWeb = (Microsoft.SharePoint.SPWeb)SPControl.GetContextWeb(this.Context);
-            this.spList = (SPList)spWeb.Lists.GetList(new Guid(arrStrVals[0]), true);
+            this.spServer = SPControl.GetContextSite(this.Context);
+            this.spWeb = SPControl.GetContextWeb(this.Context);
+            this.spList = spWeb.Lists.GetList(new Guid(arrStrVals[0]), true);
             if (spList.BaseTemplate == SPListTemplateType.Events)
             {
                 isCalendar = true;

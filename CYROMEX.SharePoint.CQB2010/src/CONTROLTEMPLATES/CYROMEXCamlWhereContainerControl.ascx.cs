@@ -125,7 +125,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         {
             if (this.ViewState["WhereCounter"] == null)
             {
-                this.ViewState["WhereCounter"] = (int)(wherecounter = 2);
+                this.ViewState["WhereCounter"] = wherecounter = 2;
             }
             else
             {

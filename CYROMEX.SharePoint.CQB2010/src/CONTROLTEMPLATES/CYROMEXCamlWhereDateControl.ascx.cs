@@ -43,7 +43,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
             {
                 if (this.FixedDateRadioButton.Checked)
                 {
-                    return (DateTime?)this.FixedDateCalendar.SelectedDate;
+                    return this.FixedDateCalendar.SelectedDate;
                 }
 
                 return null;
@@ -78,7 +78,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                     return null;
                 }
 
-                return (int?)int.Parse(this.NumberOfPeriodsTextBox.Text);
+                return int.Parse(this.NumberOfPeriodsTextBox.Text);
             }
         }
 
