@@ -259,7 +259,6 @@ namespace CYROMEX.SharePoint.CAML.Server {
 					}
 					else
 					{
-						field.FieldValueType.ToString();
 						fieldOb.TypeAsString = ServerSite.GetBaseTypeFromCustomField(field);
 					}
 

@@ -34,11 +34,6 @@ namespace Microsoft.SharePoint
 
         public bool? ShowInViewForms { get; private set; }
 
-        public Type FieldValueType
-        {
-            get { return typeof(string); }
-        }
-
         internal static SPField Create(XmlElement data)
         {
             string typeName = data.GetAttribute("Type");

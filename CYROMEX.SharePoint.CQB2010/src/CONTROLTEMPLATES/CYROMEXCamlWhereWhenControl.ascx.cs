@@ -72,8 +72,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         {
             get
             {
-                string selectedFields = string.Empty;
-                return selectedFields;
+                return string.Empty;
             }
         }
 
@@ -178,8 +177,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                 }
                 string fieldvalue = this.whereField.SelectedValue;
                 string[] splittedfieldvalue = fieldvalue.Split('|');
-                Guid result = new Guid(splittedfieldvalue[1]);
-                return result;
+                return new Guid(splittedfieldvalue[1]);
             }
         }
 
@@ -462,8 +460,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         private string GetValue()
         {
             string strValue = null;
-            string result = FieldDataType;
-            switch (result)
+            switch (FieldDataType)
             {
                 case "Lookup":
                 case "LookupMulti":

@@ -166,7 +166,6 @@ namespace CYROMEX.SharePoint.CQB2010.Layouts
                 string queryOptions = this.QueryOptionsControl1.QueryOptions;
                 if (camlQueryString != null)
                 {
-                    SPListCollection spLists = SPControl.GetContextWeb(Context).Lists;
                     // Gets the queries list, creating it when it does not exist yet.
                     SPList camlqueries = this.GetQueriesList();
                     SPListItem item = camlqueries.Items.Add();
