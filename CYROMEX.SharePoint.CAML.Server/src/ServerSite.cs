@@ -18,7 +18,7 @@ namespace CYROMEX.SharePoint.CAML.Server {
         private SPSite site;
         private SPWeb web;
 		private string title;
-#pragma warning disable 414
+#pragma warning restore 414
 		#endregion private variables
 
 		#region constructor
@@ -220,9 +220,9 @@ namespace CYROMEX.SharePoint.CAML.Server {
 			foreach (SPField field in list.Fields) {
 				if (!field.Hidden) {
 					FieldObject fieldOb = new FieldObject(field.Title, field.Id, field.InternalName, field.TypeAsString);
-					// The type name "Invalid" is treated as a custom field type and mapped to a
+					// The field type Invalid is treated as a custom field type and mapped to a
 					// base type in the else branch.
-					if (Convert.ToString(field.Type) != "Invalid") {
+					if (field.Type != SPFieldType.Invalid) {
 						// special cases: 
 						//   for lookup fields, need to get the lookup list and the lookup field
 						//   for choice fields, get the default value and the choices in the field
@@ -231,14 +231,14 @@ namespace CYROMEX.SharePoint.CAML.Server {
 							fieldOb.LookupList = lookupField.LookupList;
 							fieldOb.ShowField = lookupField.LookupField;
 						} else if (field is SPFieldChoice) {
-							SPFieldChoice multiField = (SPFieldChoice)field;
-							fieldOb.DefaultChoice = multiField.DefaultValue;
+							SPFieldChoice choiceField = (SPFieldChoice)field;
+							fieldOb.DefaultChoice = choiceField.DefaultValue;
 
 							// also we need to add the field's valid values
 							fieldOb.ChoiceList = "<CHOICES>";
 							// Choice text is XML-escaped, so a choice containing "<" or "&" keeps
 							// ChoiceList well formed.
-							foreach (string choiceString in multiField.Choices) {
+							foreach (string choiceString in choiceField.Choices) {
 								fieldOb.ChoiceList = fieldOb.ChoiceList + "<CHOICE>" + SecurityElement.Escape(choiceString) + "</CHOICE>";
 							}
 							fieldOb.ChoiceList += "</CHOICES>";

@@ -277,7 +277,7 @@ namespace CYROMEX.SharePoint.CQB2010
 
         private string AddQueryOptionInCSharp(string queryOptionName, string queryOptionValue, bool isObjectModel)
         {
-            string qoInVB = null;
+            string qoInCSharp = null;
             if (isObjectModel)
             {
                 switch (queryOptionName)
@@ -286,26 +286,26 @@ namespace CYROMEX.SharePoint.CQB2010
                     case "MeetingInstanceID":
                         // These options are numeric in the generated code, so the value is emitted
                         // without quotes and must already be a valid number literal.
-                        qoInVB = "   qry." + queryOptionName + " = " + queryOptionValue + "; \n";
+                        qoInCSharp = "   qry." + queryOptionName + " = " + queryOptionValue + "; \n";
                         break;
                     case "Folder":
                         // The value is emitted as a folder URL that the generated code resolves
                         // through the list's parent web.
-                        qoInVB = "   qry." + queryOptionName + " = list.ParentWeb.GetFolder(\"" + queryOptionValue + "\"); \n";
+                        qoInCSharp = "   qry." + queryOptionName + " = list.ParentWeb.GetFolder(\"" + queryOptionValue + "\"); \n";
                         break;
                     case "CalendarDate":
                         // An ISO 8601 date is written as a DateTime; any other text is emitted
                         // unchanged, without quotes.
                         DateTime? givenDate = CYROMEX.UtilityFunctions.CAML.CreateDateFromISO8601DateTime(queryOptionValue);
-                        qoInVB = givenDate.HasValue ? AddQueryOptionInCSharp(queryOptionName, givenDate.Value, isObjectModel) : "   qry." + queryOptionName + " = " + queryOptionValue + "; \n";
+                        qoInCSharp = givenDate.HasValue ? AddQueryOptionInCSharp(queryOptionName, givenDate.Value, isObjectModel) : "   qry." + queryOptionName + " = " + queryOptionValue + "; \n";
                         break;
                     default:
                         // Quotes become single quotes, as in the query, to fit the literal.
-                        qoInVB = "   qry." + queryOptionName + " = \"" + queryOptionValue.Replace("\"", "'") + "\"; \n";
+                        qoInCSharp = "   qry." + queryOptionName + " = \"" + queryOptionValue.Replace("\"", "'") + "\"; \n";
                         break;
                 }
             }
-            return qoInVB;
+            return qoInCSharp;
         }
              
         private string AddQueryOptionInVB(string queryOptionName, bool queryOptionValue, bool isObjectModel)

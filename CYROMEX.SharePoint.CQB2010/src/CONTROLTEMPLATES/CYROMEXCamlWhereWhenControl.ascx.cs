@@ -126,7 +126,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
                 SPField spField = spFields.GetFieldByInternalName(splittedfieldvalue[0]);
                 // Fields whose SPFieldType is Invalid are custom field types; their base class is
                 // used to pick Text, Boolean, Number, DateTime or User.
-                if (spField != null && (spField.Type).ToString() != "Invalid") // straight field
+                if (spField != null && spField.Type != SPFieldType.Invalid) // straight field
                 {
                     result = spField.TypeAsString;
                 }
@@ -523,7 +523,7 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         private void EnableValueControl(string internalName)
         {
             SPField spField = spFields.GetFieldByInternalName(internalName);
-            string fieldDataType = (spField != null && (spField.Type).ToString() != "Invalid") ? spField.TypeAsString : GetBaseTypeFromCustomField(spField);
+            string fieldDataType = (spField != null && spField.Type != SPFieldType.Invalid) ? spField.TypeAsString : GetBaseTypeFromCustomField(spField);
 
             valueTextBox.Text = string.Empty;
             valueDropDown.Items.Clear();
