@@ -116,11 +116,11 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         {
             get
             {
-                bool b = true;
+                bool isQueryByFieldName = true;
                 if (this.ViewState["IsQueryByFieldName"] != null)
-                    bool.TryParse(this.ViewState["IsQueryByFieldName"].ToString(), out b);
+                    bool.TryParse(this.ViewState["IsQueryByFieldName"].ToString(), out isQueryByFieldName);
 
-                return b;
+                return isQueryByFieldName;
             }
             set
             {

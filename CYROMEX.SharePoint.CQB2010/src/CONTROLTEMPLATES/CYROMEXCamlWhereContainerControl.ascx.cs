@@ -46,13 +46,13 @@ namespace CYROMEX.SharePoint.CQB2010.CONTROLTEMPLATES
         {
             get 
             {
-                bool isqbn = true;
+                bool isQueryByFieldName = true;
                 if (this.ViewState["IsQueryByFieldName"] != null)
                 {
-                    bool.TryParse(this.ViewState["IsQueryByFieldName"].ToString(), out isqbn);
+                    bool.TryParse(this.ViewState["IsQueryByFieldName"].ToString(), out isQueryByFieldName);
                 }
 
-                return isqbn;
+                return isQueryByFieldName;
             }
             set
             {
